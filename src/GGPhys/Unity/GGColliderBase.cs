@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace GGPhys.Unity
+{
+	public abstract class GGColliderBase : MonoBehaviour
+	{
+		public abstract ColliderData GetColliderData();
+	}
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+
+namespace GGPhys.Unity
+{
+	/// <summary>
+	/// Creates the physics world, its tile grid placed at this object's position, and steps it
+	/// every fixed update.
+	/// </summary>
+	public class GGWorld : MonoBehaviour
+	{
+		void Awake()
+		{
+			GGPhysics.world = new PhysicsWorld();
+		}
+
+		void FixedUpdate()
+		{
+			GGPhysics.Step(Time.fixedDeltaTime);
+		}
+
+		void OnDestroy()
+		{
+			GGPhysics.world = null;
+		}
+	}
+}

@@ -1,0 +1,36 @@
+using GGPhys;
+using Unity.Mathematics;
+using Xunit;
+
+/// <summary>
+/// The physics rules that the jobs rest on, on a world of their own.
+/// </summary>
+public class RuleTests
+{
+	public RuleTests()
+	{
+		GGPhysics.world = new PhysicsWorld();
+	}
+
+	static PhysicsEntity Body(float x, float y, float width = 1, int layer = 0) =>
+		GGPhysics.AddEntity(new float2(x, y), new ColliderData { layer = layer, size = new float2(width, 1) });
+
+	static void Steps(int count)
+	{
+		for (; count > 0; count--)
+			GGPhysics.Step(0.02f);
+	}
+
+	[Fact]
+	public void OnlyANonZeroForceWakesASleepingBody()
+	{
+		var body = Body(0, 0);
+		Steps(30);
+		Assert.True(GGPhysics.GetEntityState(body).isAsleep);
+		GGPhysics.AddForce(body, default);
+		Steps(1);
+		Assert.True(GGPhysics.GetEntityState(body).isAsleep);
+		GGPhysics.AddForce(body, new float2(1, 0));
+		Assert.False(GGPhysics.GetEntityState(body).isAsleep);
+	}
+}
