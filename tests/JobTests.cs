@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using GGPhys;
 using GGPhys.Unity;
+using Unity.Mathematics;
 using UnityEngine;
 using Xunit;
 
@@ -39,7 +40,7 @@ public class JobTests
 		Hold("", 1);
 		var dt = Time.fixedDeltaTime;
 		Assert.Equal(-Player.velocity.x, Player.velocity.y, 5);
-		Assert.Equal(10 * dt / (1 + GGPhysics.damping * dt), Unity.Mathematics.math.length(Player.velocity), 5);
+		Assert.Equal(10 * dt / (1 + GGPhysics.damping * dt), math.length(Player.velocity), 5);
 	}
 
 	[Fact]
@@ -61,6 +62,33 @@ public class JobTests
 		Assert.Equal(new Vector3(-1, 0), visuals.circleVisualLeft.transform.localPosition);
 		Assert.Equal(new Vector3(1, 0), visuals.circleVisualRight.transform.localPosition);
 		Assert.Equal(new Vector3(1, 1, 1), visuals.circleVisualRight.transform.localScale);
+	}
+
+	[Fact]
+	public void TestCollisionMapMakesPaintedTilesCollideAndAClickTogglesTheCell()
+	{
+		void ClickAndCheck(bool collides)
+		{
+			Input.mousePosition = new Vector3(0.5f, -1.5f);
+			Input.buttonsDown.Add(0);
+			PlayerLoop.Frame();
+			Assert.Equal(collides, GGPhysics.GetTileCollision(new int2(0, -2), 0));
+			Assert.Equal(collides, _scene.map.GetTile(new Vector3Int(0, -2, 0)) != null);
+		}
+		Assert.True(GGPhysics.GetTileCollision(new int2(0, -2), 0));
+		ClickAndCheck(false);
+		ClickAndCheck(true);
+	}
+
+	[Fact]
+	public void SetLayersFromPhysics2DLetsAnIgnoredLayerThroughTheFloor()
+	{
+		Hold("S", 60);
+		Assert.Equal(-0.5f, Player.position.y, 3);
+		Physics2D.SetLayerCollisionMask(8, ~1);
+		Hold("S", 100);
+		Physics2D.SetLayerCollisionMask(8, -1);
+		Assert.True(Player.position.y < -2.5f);
 	}
 
 	[Fact]

@@ -33,4 +33,25 @@ public class RuleTests
 		GGPhysics.AddForce(body, new float2(1, 0));
 		Assert.False(GGPhysics.GetEntityState(body).isAsleep);
 	}
+
+	[Fact]
+	public void ABodyMovingIntoATileStopsAtItsFace()
+	{
+		GGPhysics.SetTileCollision(new int2(3, 0), 0, true);
+		var body = Body(2, 0.5f);
+		for (int i = 0; i < 50; i++)
+		{
+			GGPhysics.AddForce(body, new float2(10, 0));
+			Steps(1);
+		}
+		Assert.Equal(2.5f, GGPhysics.GetEntityState(body).position.x, 4);
+		Assert.Equal(0, GGPhysics.GetEntityState(body).velocity.x);
+	}
+
+	[Fact]
+	public void APointsCellIsCountedFromTheGridsPosition()
+	{
+		GGPhysics.world.gridPosition = new float2(10, 5);
+		Assert.Equal(new int2(-1, 0), GGPhysics.LocalToCell(GGPhysics.WorldToLocal(new float2(9.5f, 5.5f))));
+	}
 }

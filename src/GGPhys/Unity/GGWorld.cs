@@ -1,4 +1,5 @@
 using UnityEngine;
+using GGUtil;
 
 namespace GGPhys.Unity
 {
@@ -10,7 +11,7 @@ namespace GGPhys.Unity
 	{
 		void Awake()
 		{
-			GGPhysics.world = new PhysicsWorld();
+			GGPhysics.world = new PhysicsWorld { gridPosition = transform.position.AsFloat2() };
 		}
 
 		void FixedUpdate()
