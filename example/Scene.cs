@@ -1,17 +1,21 @@
+using System;
+using System.Linq;
+using GGPhys;
 using GGPhys.Examples;
 using GGPhys.Unity;
 using UnityEngine;
 using UnityEngine.Tilemaps;
 
-/// <summary>
-/// The scene that the start plays, made of the example scripts: the world, a player capsule and a
-/// body coloured by its layer, a floor painted on a tilemap.
-/// </summary>
+// The start's scene of the example scripts: the world, a player capsule, a body coloured by its
+// layer, a floor painted on a tilemap, and a query.
 class Scene
 {
-	public readonly GameObject world, player, coloured;
+	public readonly GameObject player, coloured;
 	public readonly SetCapsuleVisuals visuals;
 	public readonly Tilemap map;
+	public readonly TestRayCast rayCast;
+
+	public EntityState playerState => GGPhysics.GetEntityState(player.GetComponent<GGRigidBody>().entity);
 
 	static GameObject Make(float x, float y, int layer = 0, Transform parent = null)
 	{
@@ -21,9 +25,26 @@ class Scene
 		return gameObject;
 	}
 
+	// Holds the keys, letters from WASD, for some frames.
+	public void Hold(string keys, int frames)
+	{
+		Input.keys = keys.Select(c => Enum.Parse<KeyCode>(c.ToString(), true)).ToHashSet();
+		for (; frames > 0; frames--)
+			PlayerLoop.Frame();
+		Input.keys.Clear();
+	}
+
+	// One frame with a left click at a world point.
+	public void Click(float x, float y)
+	{
+		Input.mousePosition = new Vector3(x, y);
+		Input.buttonsDown.Add(0);
+		PlayerLoop.Frame();
+	}
+
 	public Scene()
 	{
-		world = Make(0, 0);
+		var world = Make(0, 0);
 		world.AddComponent<GGWorld>();
 		world.AddComponent<SetLayersFromPhysics2D>();
 
@@ -50,5 +71,10 @@ class Scene
 		collisionMap.tile = new TileBase();
 		for (int x = -10; x < 10; x++)
 			map.SetTile(new Vector3Int(x, -2, 0), collisionMap.tile);
+
+		rayCast = Make(0, 0).AddComponent<TestRayCast>();
+		rayCast.origin = Make(0, 0).transform;
+		rayCast.target = Make(0, 0).transform;
+		rayCast.mask = -1;
 	}
 }

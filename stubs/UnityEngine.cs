@@ -12,17 +12,10 @@ namespace UnityEngine
 	{
 		public static void Destroy(Object obj)
 		{
-			if (obj is GameObject gameObject)
-			{
-				PlayerLoop.objects.Remove(gameObject);
-				foreach (var component in gameObject.components.ToArray())
-					Destroy(component);
-			}
-			else if (obj is Component component)
-			{
-				component.gameObject.components.Remove(component);
+			if (obj is GameObject gameObject && PlayerLoop.objects.Remove(gameObject))
+				gameObject.components.ToList().ForEach(Destroy);
+			else if (obj is Component component && component.gameObject.components.Remove(component))
 				PlayerLoop.Send(component, "OnDestroy");
-			}
 		}
 	}
 
@@ -57,16 +50,13 @@ namespace UnityEngine
 			PlayerLoop.objects.Where(o => o.transform.Ancestors().Contains(transform)).SelectMany(o => o.components.OfType<T>()).ToArray();
 	}
 
-	public class Behaviour : Component { }
-
-	public class MonoBehaviour : Behaviour
+	public class MonoBehaviour : Component
 	{
 		// 0 until Awake, 1 until Start, then 2.
 		internal int stage;
 	}
 
-	// Plays the scene: a component's first frame calls Awake on it, then Start, after those of every
-	// other new component; each frame then calls FixedUpdate, Update and LateUpdate.
+	// Plays the scene: Awake on all new components, then Start, then FixedUpdate, Update, LateUpdate.
 	public static class PlayerLoop
 	{
 		internal static readonly List<GameObject> objects = new();
@@ -87,17 +77,9 @@ namespace UnityEngine
 			Input.buttonsDown.Clear();
 		}
 
-		public static void DrawGizmos()
-		{
-			foreach (var behaviour in Behaviours)
-				Send(behaviour, "OnDrawGizmos");
-		}
+		public static void DrawGizmos() => Array.ForEach(Behaviours, behaviour => Send(behaviour, "OnDrawGizmos"));
 
-		public static void Clear()
-		{
-			foreach (var gameObject in objects.ToArray())
-				Object.Destroy(gameObject);
-		}
+		public static void Clear() => objects.ToList().ForEach(Object.Destroy);
 
 		// Unity calls its messages by name, private ones too.
 		internal static void Send(Component component, string message) =>
@@ -105,9 +87,6 @@ namespace UnityEngine
 				?.Invoke(component, BindingFlags.DoNotWrapExceptions, null, null, null);
 	}
 
-	/// <summary>
-	/// Moves and scales with its parent; there is no rotation.
-	/// </summary>
 	// Moves and scales with its parent; there is no rotation.
 	public class Transform : Component
 	{
@@ -145,7 +124,6 @@ namespace UnityEngine
 
 	public record struct Vector2(float x, float y)
 	{
-		// As Unity's: too short a vector normalizes to zero.
 		public Vector2 normalized => ((Vector3)this).normalized;
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
@@ -161,14 +139,7 @@ namespace UnityEngine
 		public static Vector3 right => new(1, 0);
 		public static Vector3 forward => new(0, 0, 1);
 
-		public Vector3 normalized
-		{
-			get
-			{
-				var magnitude = MathF.Sqrt(x * x + y * y + z * z);
-				return magnitude > 1e-5f ? this / magnitude : default;
-			}
-		}
+		public Vector3 normalized => MathF.Sqrt(x * x + y * y + z * z) is var magnitude && magnitude > 1e-5f ? this / magnitude : default;
 
 		internal static Vector3 Scale(Vector3 a, Vector3 b) => new(a.x * b.x, a.y * b.y, a.z * b.z);
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -263,7 +234,7 @@ namespace UnityEngine
 		public static bool isPlaying = true;
 	}
 
-	// Looks at the origin with one unit a pixel: a screen point is the same world point.
+	// A screen point is the same world point.
 	public class Camera
 	{
 		public static Camera main = new();

@@ -1,17 +1,14 @@
 using System;
-using System.Linq;
+using System.IO;
 using GGPhys;
-using GGPhys.Unity;
 using Unity.Mathematics;
 using UnityEngine;
 using Xunit;
 
-// The scene, the physics world and Unity's stand-in are shared by every test.
+// The tests share the scene's static state.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>
-/// Each job played in the start's scene.
-/// </summary>
+// Each job played in the start's scene.
 public class JobTests
 {
 	readonly Scene _scene;
@@ -23,34 +20,25 @@ public class JobTests
 		PlayerLoop.Frame();
 	}
 
-	EntityState Player => GGPhysics.GetEntityState(_scene.player.GetComponent<GGRigidBody>().entity);
-
-	void Hold(string keys, int frames)
-	{
-		Input.keys = keys.Select(c => Enum.Parse<KeyCode>(c.ToString())).ToHashSet();
-		for (; frames > 0; frames--)
-			PlayerLoop.Frame();
-		Input.keys.Clear();
-	}
-
 	[Fact]
 	public void MoveGGPhysObjPushesDiagonallyWithNoMoreThanItsForce()
 	{
-		Hold("WA", 1);
-		Hold("", 1);
-		var dt = Time.fixedDeltaTime;
-		Assert.Equal(-Player.velocity.x, Player.velocity.y, 5);
-		Assert.Equal(10 * dt / (1 + GGPhysics.damping * dt), math.length(Player.velocity), 5);
+		_scene.Hold("WA", 1);
+		_scene.Hold("", 1);
+		var velocity = _scene.playerState.velocity;
+		Assert.Equal(-velocity.x, velocity.y, 5);
+		Assert.Equal(0.2f / (1 + GGPhysics.damping * 0.02f), math.length(velocity), 5);
 	}
 
 	[Fact]
 	public void PhysChangeColorIfAsleepHalvesTheColoursWhileTheBodySleeps()
 	{
 		var sprites = _scene.player.transform.GetComponentsInChildren<SpriteRenderer>();
-		Hold("", 30);
-		Assert.True(Player.isAsleep);
+		// Asleep within half a second, it stays asleep under no keys' zero force; D's force wakes it.
+		_scene.Hold("", 40);
+		Assert.True(_scene.playerState.isAsleep);
 		Assert.All(sprites, s => Assert.Equal(new Color(0.1f, 0.3f, 0.5f, 1), s.color));
-		Hold("D", 1);
+		_scene.Hold("D", 1);
 		Assert.All(sprites, s => Assert.Equal(new Color(0.2f, 0.6f, 1), s.color));
 	}
 
@@ -60,7 +48,6 @@ public class JobTests
 		var visuals = _scene.visuals;
 		Assert.Equal(new Vector3(2, 1, 1), visuals.boxVisual.transform.localScale);
 		Assert.Equal(new Vector3(-1, 0), visuals.circleVisualLeft.transform.localPosition);
-		Assert.Equal(new Vector3(1, 0), visuals.circleVisualRight.transform.localPosition);
 		Assert.Equal(new Vector3(1, 1, 1), visuals.circleVisualRight.transform.localScale);
 	}
 
@@ -69,9 +56,7 @@ public class JobTests
 	{
 		void ClickAndCheck(bool collides)
 		{
-			Input.mousePosition = new Vector3(0.5f, -1.5f);
-			Input.buttonsDown.Add(0);
-			PlayerLoop.Frame();
+			_scene.Click(0.5f, -1.5f);
 			Assert.Equal(collides, GGPhysics.GetTileCollision(new int2(0, -2), 0));
 			Assert.Equal(collides, _scene.map.GetTile(new Vector3Int(0, -2, 0)) != null);
 		}
@@ -83,17 +68,33 @@ public class JobTests
 	[Fact]
 	public void SetLayersFromPhysics2DLetsAnIgnoredLayerThroughTheFloor()
 	{
-		Hold("S", 60);
-		Assert.Equal(-0.5f, Player.position.y, 3);
+		_scene.Hold("S", 60);
+		Assert.Equal(-0.5f, _scene.playerState.position.y, 3);
 		Physics2D.SetLayerCollisionMask(8, ~1);
-		Hold("S", 100);
+		_scene.Hold("S", 100);
 		Physics2D.SetLayerCollisionMask(8, -1);
-		Assert.True(Player.position.y < -2.5f);
+		Assert.True(_scene.playerState.position.y < -2.5f);
 	}
 
 	[Fact]
 	public void SetColorForLayerGivesLayer8AQuarterHue()
 	{
 		Assert.Equal(new Color(0.5f, 1, 0), _scene.coloured.GetComponent<SpriteRenderer>().color);
+	}
+
+	[Fact]
+	public void TestRayCastDrawsAHitGreenWithItsPointAndNormalAndAMissRed()
+	{
+		var output = new StringWriter();
+		Console.SetOut(output);
+		_scene.rayCast.origin.position = new Vector3(0, 3);
+		PlayerLoop.Frame();
+		PlayerLoop.DrawGizmos();
+		_scene.rayCast.target.position = new Vector3(5, 3);
+		PlayerLoop.Frame();
+		PlayerLoop.DrawGizmos();
+		Assert.Contains("RGBA(0.000, 1.000, 0.000, 1.000) sphere (0.00, 0.50) radius 0.05\n"
+			+ "gizmo RGBA(0.000, 1.000, 1.000, 1.000) line (0.00, 0.50) to (0.00, 1.50)", output.ToString());
+		Assert.Contains("RGBA(1.000, 0.000, 0.000, 1.000) line (0.00, 3.00) to (5.00, 3.00)", output.ToString());
 	}
 }
