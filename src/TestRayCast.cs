@@ -74,9 +74,7 @@ public class TestRayCast : MonoBehaviour {
 		}
 		else if(type == RayCastType.OverlapPoint)
 		{
-			// This query passes -5 where the others pass mask, so it does not use the inspector
-			// mask.
-			_entity = GGPhysics.OverlapPoint(target.position.AsFloat2(), -5);
+			_entity = GGPhysics.OverlapPoint(target.position.AsFloat2(), mask);
 		}
 		else if(type == RayCastType.OverlapPointAll)
 		{

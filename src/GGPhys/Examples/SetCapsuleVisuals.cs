@@ -42,14 +42,14 @@ namespace GGPhys.Examples
 			float width = transform.lossyScale.x * collider.size.x;
 			float height = transform.lossyScale.y * collider.size.y;
 
-			// Dividing by the local scale cancels the parent scale on the children. For example
+			// Dividing by the lossy scale cancels the object's scale on the children. For example
 			// width 3 and height 1 give a middle box 2 wide, with end circles 1 across and centred
 			// 1 unit from the middle.
-			boxVisual.transform.localScale = new Vector3((width - height) / transform.localScale.x, height / transform.localScale.y, 1f);
-			circleVisualLeft.transform.localPosition = Vector3.left * (width - height) / 2f / transform.localScale.x;
-			circleVisualRight.transform.localPosition = Vector3.right * (width - height) / 2f / transform.localScale.x;
-			circleVisualLeft.transform.localScale = new Vector3(height / transform.localScale.x, height / transform.localScale.y, 1f);
-			circleVisualRight.transform.localScale = new Vector3(height / transform.localScale.x, height / transform.localScale.y, 1f);
+			boxVisual.transform.localScale = new Vector3((width - height) / transform.lossyScale.x, height / transform.lossyScale.y, 1f);
+			circleVisualLeft.transform.localPosition = Vector3.left * (width - height) / 2f / transform.lossyScale.x;
+			circleVisualRight.transform.localPosition = Vector3.right * (width - height) / 2f / transform.lossyScale.x;
+			circleVisualLeft.transform.localScale = new Vector3(height / transform.lossyScale.x, height / transform.lossyScale.y, 1f);
+			circleVisualRight.transform.localScale = new Vector3(height / transform.lossyScale.x, height / transform.lossyScale.y, 1f);
 		}
 	}
 }
