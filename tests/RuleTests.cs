@@ -2,7 +2,7 @@ using GGPhys;
 using Unity.Mathematics;
 using Xunit;
 
-// The physics rules that the jobs rest on, on a world of their own.
+// The physics rules that the scripts rest on, on a world of their own.
 public class RuleTests
 {
 	public RuleTests()

@@ -8,12 +8,12 @@ using Xunit;
 // The tests share the scene's static state.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each job played in the start's scene.
-public class JobTests
+// Each example script played in the start's scene.
+public class ScriptTests
 {
 	readonly Scene _scene;
 
-	public JobTests()
+	public ScriptTests()
 	{
 		PlayerLoop.Clear();
 		_scene = new Scene();
