@@ -27,7 +27,7 @@ public class ScriptTests
 		_scene.Hold("", 1);
 		var velocity = _scene.playerState.velocity;
 		Assert.Equal(-velocity.x, velocity.y, 5);
-		Assert.Equal(0.2f / (1 + GGPhysics.damping * 0.02f), math.length(velocity), 5);
+		Assert.Equal(10 * Time.fixedDeltaTime / (1 + GGPhysics.damping * Time.fixedDeltaTime), math.length(velocity), 5);
 	}
 
 	[Fact]
